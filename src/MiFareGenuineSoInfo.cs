@@ -59,7 +59,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         private bool _autoDetectSoLocation = true;
         private int _soSectorNumber = 2;
         private int _moveSoSectorNumber = 14;
-        private MifareKeyType _moveSectorKeyType = MifareKeyType.KT_A;
+        private MifareKeyType _moveSectorKeyType = MifareKeyType.A;
         /// <summary>
         /// Default key identifier for the move sector, kept as hex text; no format check is made
         /// when it is set.

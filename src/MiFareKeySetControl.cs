@@ -85,10 +85,10 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             {
                 MiFareKeySet keys = new MiFareKeySet();
 
-                keys.ElbetoAccessKeyType = _dataType == DataType.Data ? ElbetoAccessAppKeyType.DATA : ElbetoAccessAppKeyType.SECURE;
+                keys.ElbetoAccessKeyType = _dataType == DataType.Custom ? ElbetoAccessAppKeyType.Custom : ElbetoAccessAppKeyType.Standard;
                 // A null selection becomes an empty string rather than null.
-                keys.ElbetoAccessKeySetConfig = this.ddlKeySet.SelectedItem != null ? ddlKeySet.SelectedItem as String : string.Empty;
-                keys.ElbetoAccessKeyRollConfig = this.ddlRollKeySet.SelectedItem != null ? ddlRollKeySet.SelectedItem as String : string.Empty;
+                keys.HidAccessKeySetConfig = this.ddlKeySet.SelectedItem != null ? ddlKeySet.SelectedItem as String : string.Empty;
+                keys.HidAccessKeyRollConfig = this.ddlRollKeySet.SelectedItem != null ? ddlRollKeySet.SelectedItem as String : string.Empty;
                 keys.OverwriteExistingKeys = overwriteKeysCheckEdit.Checked;
 
                 // A key is only taken from a list that has items; otherwise MiFareKeySet keeps its
@@ -113,7 +113,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 if (this.changeMadKeyBComboBox.Properties.Items.Count > 0)
                     keys.ChangeMadWriteKeyB = this.changeMadKeyBComboBox.SelectedItem as Key;
 
-                if (_dataType == DataType.Data)
+                if (_dataType == DataType.Custom)
                 {
                     // Requires an encryption type to be selected; SetDataTypeControls or Load
                     // selects one.
@@ -148,7 +148,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
         }
 
-        DataType _dataType = DataType.Badge;
+        DataType _dataType = DataType.OrgStandard;
         public DataType DataType
         {
             get { return _dataType; }
@@ -168,9 +168,9 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             {
                 _workInstructionType = value;
                 this.ddlRollKeySet.Visible = rollKeySetLabel.Visible = _workInstructionType == WorkInstructionType.Erase;
-                overwriteKeysCheckEdit.Visible = (_workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Encode);
+                overwriteKeysCheckEdit.Visible = (_workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Write);
                 // SetDataTypeControls recomputes overwriteKeysCheckEdit.Visible and also requires
-                // DataType.Data, so its value is the one that stands.
+                // DataType.Custom, so its value is the one that stands.
                 this.SetDataTypeControls();
                 this.SetChangeKeysEnabled();
             }
@@ -201,23 +201,23 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         private void SetDataTypeControls()
         {
             //overwrite keys(default keys) 
-            this.overwriteKeysCheckEdit.Visible = (_dataType == DataType.Data && (_workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Encode));
+            this.overwriteKeysCheckEdit.Visible = (_dataType == DataType.Custom && (_workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Write));
             // Also enabled for Erase, but SetDataTypeControls shows it only for Write or Encode on
             // Data.
-            this.overwriteKeysCheckEdit.Enabled = (_workInstructionType == WorkInstructionType.Write && _dataType == DataType.Data)
+            this.overwriteKeysCheckEdit.Enabled = (_workInstructionType == WorkInstructionType.Write && _dataType == DataType.Custom)
                 || _workInstructionType == WorkInstructionType.Erase;
-            this.soEncryptKeyComboBox.Enabled = (_workInstructionType==WorkInstructionType.Write && _dataType == DataType.Badge)
+            this.soEncryptKeyComboBox.Enabled = (_workInstructionType==WorkInstructionType.Write && _dataType == DataType.OrgStandard)
                 || _workInstructionType==WorkInstructionType.Erase;
             this.madKeyBComboBox.Enabled = _workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Erase;
 
             //change keys 
-            this.changeSoEncryptKeyComboBox.Enabled = (_workInstructionType == WorkInstructionType.Write && _dataType == DataType.Badge)
+            this.changeSoEncryptKeyComboBox.Enabled = (_workInstructionType == WorkInstructionType.Write && _dataType == DataType.OrgStandard)
                 || _workInstructionType == WorkInstructionType.Erase;
             this.changeMadKeyBComboBox.Enabled = _workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Erase;
 
             switch (_dataType)
             {
-                case DataType.Data:
+                case DataType.Custom:
                     this.ddlKeySet.Enabled = false;
                     this.encryptionGroupControl.Visible = false;
                     // Index 0 is the entry added in the designer; Load appends the configured sets
@@ -248,7 +248,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                         SetEncryptionKeyControlsEnabled(false);
                     }
                 break;
-                case DataType.Badge:
+                case DataType.OrgStandard:
                 default:
                     // Desfire credentials cannot pick a key set; the stored set is ignored and
                     // "Standard" is used if listed.
@@ -261,15 +261,15 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     if (this.ElbetoAccessCredentialType != CredentialType.Desfire &&
                         _keySetTemp != null )
                     {
-                        if ( ddlKeySet.Properties.Items.Contains(_keySetTemp.ElbetoAccessKeySetConfig))
+                        if ( ddlKeySet.Properties.Items.Contains(_keySetTemp.HidAccessKeySetConfig))
                         {
-                            ddlKeySet.SelectedItem = _keySetTemp.ElbetoAccessKeySetConfig;
+                            ddlKeySet.SelectedItem = _keySetTemp.HidAccessKeySetConfig;
                         }
                         if (this.InstructionType == WorkInstructionType.Erase)
                         {
-                            if (ddlRollKeySet.Properties.Items.Contains(_keySetTemp.ElbetoAccessKeyRollConfig))
+                            if (ddlRollKeySet.Properties.Items.Contains(_keySetTemp.HidAccessKeyRollConfig))
                             {
-                                ddlRollKeySet.SelectedItem = _keySetTemp.ElbetoAccessKeyRollConfig;
+                                ddlRollKeySet.SelectedItem = _keySetTemp.HidAccessKeyRollConfig;
                             }
                         }
                     }
@@ -286,9 +286,9 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                         if (this.ElbetoAccessCredentialType != CredentialType.Desfire &&
                             _keySetTemp != null)
                         {
-                            if (ddlRollKeySet.Properties.Items.Contains(_keySetTemp.ElbetoAccessKeyRollConfig))
+                            if (ddlRollKeySet.Properties.Items.Contains(_keySetTemp.HidAccessKeyRollConfig))
                             {
-                                ddlRollKeySet.SelectedItem = _keySetTemp.ElbetoAccessKeyRollConfig;
+                                ddlRollKeySet.SelectedItem = _keySetTemp.HidAccessKeyRollConfig;
                             }
                         }
                         else
@@ -337,7 +337,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         {
             // Data jobs always allow the auth keys; Badge jobs only when the first key set entry
             // is chosen.
-            authKeyPanel.Enabled = _dataType == DataType.Data ||
+            authKeyPanel.Enabled = _dataType == DataType.Custom ||
                 (ddlKeySet.SelectedIndex == 0);
             // For Desfire, SetDataTypeControls disables the key set list, so the MAD key B panel
             // is enabled regardless of its index.
@@ -351,14 +351,14 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             // Encode never enables the change keys. Write needs Data with overwrite checked; Erase
             // needs roll key set index 0.
             changeKeysPanel.Enabled = ((_workInstructionType == WorkInstructionType.Write
-                                       && _dataType == DataType.Data
+                                       && _dataType == DataType.Custom
                                        && overwriteKeysCheckEdit.Checked)
                                        || (_workInstructionType == WorkInstructionType.Erase && ddlRollKeySet.SelectedIndex == 0));
             
             // Like changeKeysPanel, except that for Erase a Desfire credential enables it whatever
             // roll key set is chosen.
             changeMadKeyBPanel.Enabled = ((_workInstructionType == WorkInstructionType.Write
-                                       && _dataType == DataType.Data
+                                       && _dataType == DataType.Custom
                                        && overwriteKeysCheckEdit.Checked)
                                        || (_workInstructionType == WorkInstructionType.Erase
                                            && (ddlRollKeySet.SelectedIndex == 0

@@ -84,8 +84,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         });
 
         private CredentialType _credentialType = CredentialType.iClass;
-        private DataType _dataType = DataType.HID;
-        private WorkInstructionType _instructionType = WorkInstructionType.Encode;
+        private DataType _dataType = DataType.OrgStandard;
+        private WorkInstructionType _instructionType = WorkInstructionType.Write;
         /// <summary>
         /// Indexed by cardConfigComboBox.SelectedIndex, so the Add order in the constructor must
         /// follow the combo items: 0 is the 1k map, 1 the 4k map.
@@ -106,7 +106,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             cardConfigComboBox.SelectedIndex = 0;
 
             // The combo index equals the enum value, as in GetSectorTrailerIndex.
-            this.SectorTrailerAccessComboBox.SelectedIndex = GetSectorTrailerIndex(TrailerBlockAccessCondition.KeyTransportAuthWriteKeyRWAccess);
+            this.SectorTrailerAccessComboBox.SelectedIndex = GetSectorTrailerIndex(TrailerBlockAccessCondition.AKey_Read_Write_BKey_Read_Only);
         }
 
         public Control Control
@@ -158,10 +158,10 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             {
                 _instructionType = value;
 
-                modSectorTrailerCheckEdit.Enabled = (_instructionType == WorkInstructionType.Encode);
+                modSectorTrailerCheckEdit.Enabled = (_instructionType == WorkInstructionType.Write);
                 // Same rule as modSectorTrailerCheckEdit_CheckedChanged: the access group needs
                 // the box ticked and an Encode instruction.
-                changeAccessConditionsGroup.Enabled = (modSectorTrailerCheckEdit.Checked && _instructionType == WorkInstructionType.Encode);
+                changeAccessConditionsGroup.Enabled = (modSectorTrailerCheckEdit.Checked && _instructionType == WorkInstructionType.Write);
             }
         }
 
@@ -290,8 +290,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         {
             switch (mifareKeyType)
             {
-                case MifareKeyType.Key_A: return 0;
-                case MifareKeyType.Key_B: return 1;
+                case MifareKeyType.A: return 0;
+                case MifareKeyType.B: return 1;
             }
             return 0;
         }
@@ -303,10 +303,10 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         {
             switch (authIndex)
             {
-                case 0: return MifareKeyType.Key_A;
-                case 1: return MifareKeyType.Key_B;
+                case 0: return MifareKeyType.A;
+                case 1: return MifareKeyType.B;
             }
-            return MifareKeyType.Key_A;
+            return MifareKeyType.A;
         }
 
         /// <summary>
@@ -420,22 +420,22 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         {
             switch(sectorTrailerAccess)
             {
-                case TrailerBlockAccessCondition.KeyTransportAuthWriteKeyRWAccess:
+                case TrailerBlockAccessCondition.AKey_Read_Write_BKey_Read_Only:
                 case TrailerBlockAccessCondition.KeyAuthWriteKeyRWAccess:
                 case TrailerBlockAccessCondition.TransportAuthWriteKeyRWAccess:
                     switch (blockAccess)
                     {
-                        case DataBlockAccessCondition.TransportAuthWriteRWDataBlock:
-                        case DataBlockAccessCondition.TransportAuthIncrementDecrementDataBlock:
-                        case DataBlockAccessCondition.KeyBAuthWriteRWDataBlock:
-                        case DataBlockAccessCondition.KeyTransportAuthIncrementDecrementDataBlock:
+                        case DataBlockAccessCondition.AKey_Read_Write_BKey_Read_Write:
+                        case DataBlockAccessCondition.Transport_Config:
+                        case DataBlockAccessCondition.AKey_Read_Only_BKey_Read_Write:
+                        case DataBlockAccessCondition.AKey_Read_Only_BKey_Write_Only:
                             return false;
 
                         default:
                             return true;
                     }
 
-                case TrailerBlockAccessCondition.KeyTransportAuthWriteTransportKeyRWAccess:
+                case TrailerBlockAccessCondition.BKey_Read_Write:
                 default:
                     return false;
             }
@@ -498,7 +498,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
         private void modSectorTrailerCheckEdit_CheckedChanged(object sender, EventArgs e)
         {
-            changeAccessConditionsGroup.Enabled = (modSectorTrailerCheckEdit.Checked && _instructionType == WorkInstructionType.Encode);
+            changeAccessConditionsGroup.Enabled = (modSectorTrailerCheckEdit.Checked && _instructionType == WorkInstructionType.Write);
         }
 
         private void updateMadCheckBox_CheckedChanged(object sender, EventArgs e)

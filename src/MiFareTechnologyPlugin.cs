@@ -445,7 +445,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         {
             // A single assignment sets both the log root and the plug-in manager's data root to
             // the same directory.
-            HID.UniversalProgrammer.Base.Logging.LogFileRootDir = HID.UniversalProgrammer.Base.PluginManager.RootProgramDataDir = rootDir;
+            ELBETO.UniversalProgrammer.Base.Logging.LogFileRootDir = ELBETO.UniversalProgrammer.Base.PluginManager.RootProgramDataDir = rootDir;
         }
 
 
@@ -590,7 +590,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                             // values only, the sector they appear in does not matter. A MAD that
                             // lists no applications adds no credential type line.
                             if ((from aid in AIDPairList.Values select aid).Contains(317) || (from aid in AIDPairList.Values select aid).Contains(0))
-                                cardInfo = cardInfo + $"{Properties.Resources.CredentialType}{Properties.Resources.StandardHIDAccessApp}{System.Environment.NewLine}";
+                                cardInfo = cardInfo + $"{Properties.Resources.CredentialType}{Properties.Resources.StandardELBETOAccessApp}{System.Environment.NewLine}";
                         }
                         catch
                         {
@@ -610,8 +610,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                             // MAD. If authentication with this key on the first block of sector 1
                             // succeeds, the card is reported as a legacy application and the other
                             // key is not tried.
-                            mifareProgrammer.Authenticate(startBlockIndex, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.KeyA, "2B0601040181E438010102010B030101");
-                            cardInfo = cardInfo + $"{Properties.Resources.CredentialType}{Properties.Resources.HIDLegacyApp}{System.Environment.NewLine}";
+                            mifareProgrammer.Authenticate(startBlockIndex, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A, "2B0601040181E438010102010B030101");
+                            cardInfo = cardInfo + $"{Properties.Resources.CredentialType}{Properties.Resources.ELBETOLegacyApp}{System.Environment.NewLine}";
                         }
                         catch
                         {
@@ -621,8 +621,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                 // it authenticates and the legacy credential read also succeeds,
                                 // no credential type line is added. Only a failure here reports a
                                 // custom application.
-                                mifareProgrammer.Authenticate(startBlockIndex, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.KeyA, "2B0601040181E438010102010B010101");
-                                var ba = mifareProgrammer.ReadLegacyCredentials("2B0601040181E438010102010B010101", HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.KeyA);
+                                mifareProgrammer.Authenticate(startBlockIndex, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A, "2B0601040181E438010102010B010101");
+                                var ba = mifareProgrammer.ReadLegacyCredentials("2B0601040181E438010102010B010101", HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A);
                             }
                             catch
                             {

@@ -41,7 +41,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             // A new instruction issues media, with an empty format and empty MIFARE key set,
             // memory map and SO settings.
             this.FormatInfo = new Format(string.Empty, new List<FormatParameter>(0));
-            this.InstructionType = WorkInstructionType.IssueMedia;
+            this.InstructionType = WorkInstructionType.Write;
             this.KeySet = new MiFareKeySet();
             this.MemoryMapConfig = new MiFareMemoryMapConfig();
             this.MifareGenuineSo = new MiFareGenuineSoInfo();
@@ -81,7 +81,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             {
                 // In ReadMedia with overwriting enabled, the sector is read with the change keys,
                 // because an earlier issue run has rolled them.
-                if (this.InstructionType == WorkInstructionType.ReadMedia && mfKeySet.OverwriteExistingKeys)
+                if (this.InstructionType == WorkInstructionType.Read && mfKeySet.OverwriteExistingKeys)
                 {
                     programmer.Authenticate((byte)blockIndex, mifareKeyType, mifareKeyType == MifareKeyType.A ? mfKeySet.ChangeKeyA.OID : mfKeySet.ChangeKeyB.OID);
                 }
@@ -136,13 +136,13 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                             // In CSN-only mode, the only card operation is the scan above.
                             if (!this.ReadCSNOnly)
                             {
-                                if (this.InstructionType == WorkInstructionType.IssueMedia)
+                                if (this.InstructionType == WorkInstructionType.Write)
                                 {
-                                    if (this.DataType == DataType.PACS)
+                                    if (this.DataType == DataType.OrgStandard)
                                     {
                                         switch (this.CredentialType)
                                         {
-                                            case CredentialType.MiFare:
+                                            case CredentialType.Sio:
                                                 {
                                                     if (encoderInfo.ProgressNotifier != null)
                                                     {
@@ -181,7 +181,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                                                     return false;
                                                 }
-                                            case CredentialType.Both:
+                                            case CredentialType.SioAndLegacy:
                                                 {
                                                     if (encoderInfo.ProgressNotifier != null)
                                                     {
@@ -261,9 +261,9 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                         return false;
                                     }
                                 }
-                                else if (this.InstructionType == WorkInstructionType.ReadMedia)
+                                else if (this.InstructionType == WorkInstructionType.Read)
                                 {
-                                    if (this.DataType == DataType.PACS)
+                                    if (this.DataType == DataType.OrgStandard)
                                     {
                                         if (encoderInfo.ProgressNotifier != null)
                                         {
@@ -271,7 +271,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                         }
                                         switch (this.CredentialType)
                                         {
-                                            case CredentialType.MiFare:
+                                            case CredentialType.Sio:
                                                 {
                                                     return this.ReadPACSoApplication(encoderInfo, programmer, cardInfo, out errorMsg);
                                                 }
@@ -294,7 +294,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                         return this.Data != null && this.Data.Length > 0;
                                     }
                                 }
-                                else if (this.InstructionType == WorkInstructionType.RollKeys)
+                                else if (this.InstructionType == WorkInstructionType.Erase)
                                 {
                                     if (encoderInfo.ProgressNotifier != null)
                                     {
@@ -303,7 +303,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                                     return this.RollKeys(encoderInfo, encoderInfo.EncoderName, cardInfo, programmer, out errorMsg);
                                 }
-                                else if (this.InstructionType == WorkInstructionType.MoveGenuineSO)
+                                else if (this.InstructionType == WorkInstructionType.Move)
                                 {
                                     if (encoderInfo.ProgressNotifier != null)
                                     {
@@ -382,6 +382,22 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         }
 
         /// <summary>
+        /// The counterpart of ProcessMifareProgrammerException for the encoder's messages: returns
+        /// true only for a missing card, which has its own message. The exception is always logged.
+        /// </summary>
+        private bool ProcessArtemisMessaginException(ArtemisMessageException amex, out string errorMsg)
+        {
+            Logging.Instance.LogException(this, TraceEventType.Error, amex);
+            if (amex.ErrorCode == ErrorCode.EnumType.CardNotFound)
+            {
+                errorMsg = Properties.Resources.CardNotPresent;
+                return true;
+            }
+            errorMsg = amex.Message;
+            return false;
+        }
+
+        /// <summary>
         /// Unlisted statuses fall back to the generic "MIFARE Classic" label.
         /// </summary>
         private string GetCreditDescription(MifareProgrammerStatus status)
@@ -424,7 +440,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             {
                 MiFareKeySet mfKeySet = this.KeySet as MiFareKeySet;
 
-                if (this.InstructionType == WorkInstructionType.RollKeys)
+                if (this.InstructionType == WorkInstructionType.Erase)
                 {
                     // For RollKeys the order is current A, current B, new A, new B, new SO
                     // encryption key, then the MAD read key.
@@ -447,11 +463,11 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 }
                 else
                 {
-                    if (this.DataType == DataType.PACS)
+                    if (this.DataType == DataType.OrgStandard)
                     {
                         switch (this.CredentialType)
                         {
-                            case CredentialType.Both:
+                            case CredentialType.SioAndLegacy:
                                 {
                                     keyList.AddRange(this.GetLegacyAppRequiredKeys(executeInfo));
                                     keyList.AddRange(this.GetSoAppRequiredKeys(executeInfo, out referencedKeySetNames));
@@ -463,7 +479,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                     keyList.AddRange(this.GetLegacyAppRequiredKeys(executeInfo));
                                     break;
                                 }
-                            case CredentialType.MiFare:
+                            case CredentialType.Sio:
                                 {
                                     keyList.AddRange(this.GetSoAppRequiredKeys(executeInfo, out referencedKeySetNames));
                                     keyList.AddRange(this.GetMADKeys(executeInfo));
@@ -1444,7 +1460,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
             // ReadMedia picks keys allowed to read the block. Every other instruction type picks
             // keys allowed to write it.
-            ICollection<MifareKeyType> availableKeys = this.InstructionType == WorkInstructionType.ReadMedia ? this.GetReadKeysFromBlockAccess(dataReadAccess) : GetWriteKeysFromBlockAccess(dataReadAccess);
+            ICollection<MifareKeyType> availableKeys = this.InstructionType == WorkInstructionType.Read ? this.GetReadKeysFromBlockAccess(dataReadAccess) : GetWriteKeysFromBlockAccess(dataReadAccess);
             if (availableKeys.Count > 0)
             {
                 foreach (MifareKeyType keyType in availableKeys)
@@ -1455,10 +1471,10 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                         case MifareKeyType.A:
                             // For ReadMedia with overwriting enabled, the card is expected to
                             // carry the change keys already.
-                            authKeyOid = this.InstructionType == WorkInstructionType.ReadMedia && mfKeySet.OverwriteExistingKeys ? mfKeySet.ChangeKeyA.OID : mfKeySet.AuthKeyA.OID;
+                            authKeyOid = this.InstructionType == WorkInstructionType.Read && mfKeySet.OverwriteExistingKeys ? mfKeySet.ChangeKeyA.OID : mfKeySet.AuthKeyA.OID;
                             break;
                         case MifareKeyType.B:
-                            authKeyOid = this.InstructionType == WorkInstructionType.ReadMedia && mfKeySet.OverwriteExistingKeys ? mfKeySet.ChangeKeyB.OID : mfKeySet.AuthKeyB.OID;
+                            authKeyOid = this.InstructionType == WorkInstructionType.Read && mfKeySet.OverwriteExistingKeys ? mfKeySet.ChangeKeyB.OID : mfKeySet.AuthKeyB.OID;
                             break;
                     }
                     try
@@ -1476,7 +1492,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             else
             {
-                Logging.Instance.LogEvent(this, TraceEventType.Error, this.InstructionType == WorkInstructionType.ReadMedia ? "Access to read data block not allowed." : "Access to write data block not allowed.");
+                Logging.Instance.LogEvent(this, TraceEventType.Error, this.InstructionType == WorkInstructionType.Read ? "Access to read data block not allowed." : "Access to write data block not allowed.");
             }
             return false;
         }
@@ -1681,7 +1697,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 }
                 else if (!programmer.IsGenuineHIDCard(out soSectorNumber, out appFound))
                 {
-                    errorMsg = Properties.Resources.ErrorNotAGenuineHidCard;
+                    errorMsg = Properties.Resources.ErrorNotAGenuineElbetoCard;
                     return false;
                 }
                 // Check if we are already in current spot
@@ -1831,7 +1847,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (Exception ex)
             {
-                errorMsg = Properties.Resources.ErrorCreatingLegacyHidAccessApp;
+                errorMsg = Properties.Resources.ErrorCreatingLegacyElbetoAccessApp;
                 Logging.Instance.LogException(this, TraceEventType.Error, ex);
                 return false;
             }
@@ -1896,7 +1912,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (Exception ex)
             {
-                errorMsg = Properties.Resources.ErrorCreatingLegacyHidAccessApp;
+                errorMsg = Properties.Resources.ErrorCreatingLegacyElbetoAccessApp;
                 Logging.Instance.LogException(this, TraceEventType.Error, ex);
                 return false;
             }
@@ -1978,7 +1994,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 catch (ArtemisMessageException amex)
                 {
                     this.ProcessArtemisMessaginException(amex, out errorMsg);
-                    Logging.Instance.LogEvent(this, TraceEventType.Error, Properties.Resources.ErrorCreatingSoHidAccessApp);
+                    Logging.Instance.LogEvent(this, TraceEventType.Error, Properties.Resources.ErrorCreatingSoElbetoAccessApp);
                     return false;
                 }
                 catch (MifareProgrammerException mpex)
@@ -1998,7 +2014,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 }
                 catch (Exception ex)
                 {
-                    errorMsg = Properties.Resources.ErrorCreatingSoHidAccessApp;
+                    errorMsg = Properties.Resources.ErrorCreatingSoElbetoAccessApp;
                     Logging.Instance.LogException(this, TraceEventType.Error, ex);
                     return false;
                 }
@@ -2066,7 +2082,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             catch (ArtemisMessageException amex)
             {
                 this.ProcessArtemisMessaginException(amex, out errorMsg);
-                Logging.Instance.LogEvent(this, TraceEventType.Error, Properties.Resources.ErrorCreatingSoHidAccessApp);
+                Logging.Instance.LogEvent(this, TraceEventType.Error, Properties.Resources.ErrorCreatingSoElbetoAccessApp);
                 return false;
             }
             catch (MifareProgrammerException mpex)
@@ -2077,7 +2093,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (Exception ex)
             {
-                errorMsg = Properties.Resources.ErrorWritingHidAccessApp;
+                errorMsg = Properties.Resources.ErrorWritingElbetoAccessApp;
                 Logging.Instance.LogException(this, TraceEventType.Error, ex);
                 return false;
             }
@@ -2108,7 +2124,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (Exception ex)
             {
-                errorMsg = Properties.Resources.ErrorReadingLegacyHidAccessApp;
+                errorMsg = Properties.Resources.ErrorReadingLegacyElbetoAccessApp;
                 Logging.Instance.LogException(this, TraceEventType.Error, ex);
                 return false;
             }
@@ -2186,14 +2202,14 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 }
                 else
                 {
-                    errorMsg = Properties.Resources.ErrorReadingSoHidAccessApp;
+                    errorMsg = Properties.Resources.ErrorReadingSoElbetoAccessApp;
                 }
                 Logging.Instance.LogException(this, TraceEventType.Error, mex);
                 return false;
             }
             catch (Exception ex)
             {
-                errorMsg = Properties.Resources.ErrorReadingSoHidAccessApp;
+                errorMsg = Properties.Resources.ErrorReadingSoElbetoAccessApp;
                 Logging.Instance.LogException(this, TraceEventType.Error, ex);
                 return false;
             }
@@ -2205,7 +2221,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
             // Keys needed only for writing are added only when issuing media. The read key is
             // always needed.
-            if (this.InstructionType == WorkInstructionType.IssueMedia)
+            if (this.InstructionType == WorkInstructionType.Write)
             {
                 keyList.Add(WorkOrderInstruction.OIDFinder(executeInfo.KeyRef, MIFARE_STANDARD_KEYSET_IDENTIFIER, KeyIdentifier.MigrateReadKeyBToHidAccessKeyBKey));
                 keyList.Add(WorkOrderInstruction.OIDFinder(executeInfo.KeyRef, MIFARE_STANDARD_KEYSET_IDENTIFIER, KeyIdentifier.MifareDefaultReaderToCardKey1));
@@ -2223,7 +2239,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
             // Issuing needs the default card key, master key B and an SO encryption key, which
             // falls back to Standard when empty. The master key A for reading is always added.
-            if (this.InstructionType == WorkInstructionType.IssueMedia)
+            if (this.InstructionType == WorkInstructionType.Write)
             {
                 keyList.Add(WorkOrderInstruction.OIDFinder(executeInfo.KeyRef, MIFARE_STANDARD_KEYSET_IDENTIFIER, KeyIdentifier.MifareDefaultReaderToCardKey1));
                 keyList.Add(hidKeySetID == CUSTOM_KEYSET_IDENTIFIER ? (this.KeySet as MiFareKeySet).AuthKeyB.OID : WorkOrderInstruction.OIDFinder(executeInfo.KeyRef, hidKeySetID, KeyIdentifier.MasterHidAccessKey2));
@@ -2261,6 +2277,44 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             keyList.Add(mfKeySet.AuthKeyA.OID);
             keyList.Add(mfKeySet.AuthKeyB.OID);
             return keyList;
+        }
+
+        private bool KeyExists(string oid, IEnumerable<Key> keys)
+        {
+            return keys != null && keys.Any(key => key.OID == oid);
+        }
+
+        /// <summary>
+        /// Reads the access conditions of a sector trailer, authenticating with the location's
+        /// trailer key first, then the other one. False when neither key reads the trailer; the
+        /// trailer access then stays the factory setting.
+        /// </summary>
+        private bool GetDataAccessConditions(MifareProgrammer programmer, int trailerBlockAddress, MiFareMemoryMapLocation memMapLocation, MiFareKeySet mfKeySet, out byte[] accessConditions, out DataBlockAccessCondition[] dataBlockAccessConditions, out TrailerBlockAccessCondition trailerAccessCondition)
+        {
+            accessConditions = null;
+            dataBlockAccessConditions = new DataBlockAccessCondition[0];
+            trailerAccessCondition = TrailerBlockAccessCondition.AKey_Read_Write_BKey_Read_Only;
+
+            if (!this.AuthBlockForRead(programmer, trailerBlockAddress, memMapLocation.AuthKeySectorTrailer, mfKeySet) &&
+                !this.AuthBlockForRead(programmer, trailerBlockAddress, memMapLocation.AuthKeySectorTrailer == MifareKeyType.A ? MifareKeyType.B : MifareKeyType.A, mfKeySet))
+            {
+                return false;
+            }
+
+            try
+            {
+                // Access conditions are trailer bytes 6..9.
+                byte[] readBytes = new byte[4];
+                Array.Copy(programmer.ReadBlock(trailerBlockAddress), 6, readBytes, 0, 4);
+                dataBlockAccessConditions = MifareHelper.AnalyzeAccessConditions(readBytes, out trailerAccessCondition);
+                accessConditions = readBytes;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logging.Instance.LogException(this, TraceEventType.Error, ex);
+                return false;
+            }
         }
 
         private IList<string> GetMADKeys(WorkOrderExecuteInfo executeInfo)

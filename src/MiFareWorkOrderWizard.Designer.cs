@@ -811,7 +811,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 				{
 					customDataPluginsComboBox.SelectedIndex = 0;
 				}
-				formattedCustomAppCheckEdit.Checked = WorkInstruction.CustomInfo.UseElbetoAccessFormat;
+				formattedCustomAppCheckEdit.Checked = WorkInstruction.CustomInfo.UseHidAccessFormat;
 
 				_previousWorkInstructions = previousWorkInstructions;
 				miFareMemoryMapControl1.CredentialType = WorkInstruction.CredentialType;
@@ -922,7 +922,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			elbetoAccessAppRadioButton.Checked = WorkInstruction.DataType == ELBETO.UniversalProgrammer.Base.DataType.OrgStandard;
 			customDataRadioButton.Checked = WorkInstruction.DataType == ELBETO.UniversalProgrammer.Base.DataType.Custom;
 			allowOverwriteCheckEdit.Checked = WorkInstruction.AllowOverwriteExistingData;
-			formattedCustomAppCheckEdit.Checked = WorkInstruction.CustomInfo.UseElbetoAccessFormat ? true : false;
+			formattedCustomAppCheckEdit.Checked = WorkInstruction.CustomInfo.UseHidAccessFormat ? true : false;
 
 			//InstructionType
 			instructionTypeRadioGroup.SelectedIndexChanged -= new System.EventHandler(instructionTypeRadioGroup_SelectedIndexChanged);
@@ -997,7 +997,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 				Properties.Resources.MoveSoWizardPageDescription :
 				Properties.Resources.WriteSoWizardPageDescription;
 
-			MiFareCardType currentCardType = cardTypeComboBox.SelectedIndex == 0 ? MiFareCardType.MiFare1k : MiFareCardType.MiFarePlus;
+			MiFareCardType currentCardType = cardTypeComboBox.SelectedIndex == 0 ? MiFareCardType.MiFare1k : MiFareCardType.MiFare4k;
 			int lastSector = currentCardType == MiFareCardType.MiFare1k ? 15 : 39;
 			soOriginalSectorNumComboBox.Properties.Items.Clear();
 			newSoSectorNumComboBox.Properties.Items.Clear();
@@ -1043,7 +1043,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
 				newSoSectorNumComboBox.SelectedItem = newSoSectorNumComboBox.Properties.Items.Contains(GenuineSoInfo.MoveSoSectorNumber) ? GenuineSoInfo.MoveSoSectorNumber : 0;
 
-				newSectorAuthKeyTypeComboBox.SelectedIndex = GenuineSoInfo.MoveSectorKeyType == QuaroFen.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.KeyA ? 0 : 1;
+				newSectorAuthKeyTypeComboBox.SelectedIndex = GenuineSoInfo.MoveSectorKeyType == HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A ? 0 : 1;
 				newSectorAuthKeyComboBox.SelectedItem = DefaultTransportKey;
 
 				foreach (ELBETO.UniversalProgrammer.Base.Key key in newSectorAuthKeyComboBox.Properties.Items)
@@ -1113,7 +1113,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 		{
 			if (page == formatParamDefWizardPage)
 			{
-				return InstructionType != ELBETO.UniversalProgrammer.Base.WorkInstructionType.Initialize
+				return InstructionType != ELBETO.UniversalProgrammer.Base.WorkInstructionType.Erase
 						&& InstructionType != ELBETO.UniversalProgrammer.Base.WorkInstructionType.Move
 						&& (!customDataRadioButton.Checked || formattedCustomAppCheckEdit.Checked);
 				
@@ -1122,7 +1122,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			{
 				return (InstructionType == ELBETO.UniversalProgrammer.Base.WorkInstructionType.Read || InstructionType == ELBETO.UniversalProgrammer.Base.WorkInstructionType.Write)
 						&& (DataType == ELBETO.UniversalProgrammer.Base.DataType.Custom 
-						|| miFareMemoryMapControl1 != null && !miFareMemoryMapControl1.SkipMemMapForElbetoAccessApp);
+						|| miFareMemoryMapControl1 != null && !miFareMemoryMapControl1.SkipMemMapForHidAccessApp);
 			}
 			if (page == selectKeyWizardPage)
 			{
@@ -1253,7 +1253,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			if (GenuineSoInfo != null)
 			{
 				GenuineSoInfo.AutoDetectSoLocation = (soOriginalSectorNumComboBox.SelectedIndex == 0);
-				GenuineSoInfo.CardType = cardTypeComboBox.SelectedIndex == 0 ? MiFareCardType.MiFare1k : MiFareCardType.MiFarePlus;
+				GenuineSoInfo.CardType = cardTypeComboBox.SelectedIndex == 0 ? MiFareCardType.MiFare1k : MiFareCardType.MiFare4k;
 				GenuineSoInfo.SoSectorNumber = (soOriginalSectorNumComboBox.SelectedItem != null && soOriginalSectorNumComboBox.SelectedItem is int) ?
 					(int)(soOriginalSectorNumComboBox.SelectedItem) :
 					2;
@@ -1261,8 +1261,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 					(int)(newSoSectorNumComboBox.SelectedItem):
 					3;
 				GenuineSoInfo.MoveSectorKeyType = newSectorAuthKeyTypeComboBox.SelectedIndex == 0 
-                    ? QuaroFen.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.KeyA 
-                    : QuaroFen.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.KeyB;
+                    ? HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A 
+                    : HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.B;
 				GenuineSoInfo.MoveSectorKeyOid = (newSectorAuthKeyComboBox.SelectedItem != null && newSectorAuthKeyComboBox.SelectedItem is ELBETO.UniversalProgrammer.Base.Key) ?
 					(newSectorAuthKeyComboBox.SelectedItem as ELBETO.UniversalProgrammer.Base.Key).OID :
 					string.Empty;
@@ -1319,7 +1319,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 					InstructionType = ELBETO.UniversalProgrammer.Base.WorkInstructionType.Write;
 					if (rdoReadCSN.Checked) elbetoAccessAppRadioButton.Checked = true; 			
 					break;
-				case 2: InstructionType = ELBETO.UniversalProgrammer.Base.WorkInstructionType.Initialize; break;
+				case 2: InstructionType = ELBETO.UniversalProgrammer.Base.WorkInstructionType.Erase; break;
 				case 3: 
 					InstructionType = ELBETO.UniversalProgrammer.Base.WorkInstructionType.Move;
 					if (rdoReadCSN.Checked) elbetoAccessAppRadioButton.Checked = true; 
@@ -1327,7 +1327,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			}
 
 			// custom data is not supported in Sonitized cards
-			if (InstructionType == ELBETO.UniversalProgrammer.Base.WorkInstructionType.Initialize)
+			if (InstructionType == ELBETO.UniversalProgrammer.Base.WorkInstructionType.Erase)
 			{
 				elbetoAccessAppRadioButton.Checked = true;
 			}
