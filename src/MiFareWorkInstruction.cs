@@ -1181,7 +1181,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                             Array.Copy(mifareCustomData, customDataIndex, blockData, 0, Math.Min(blockData.Length, mifareCustomData.Length - customDataIndex));
                         }
 
-                        customDataIndex += MIFARE_BLOCK_SIZE;
+                        customDataIndex += blockData.Length;
                         try
                         {
                             // Equal start and end means one block is written. Any range writes the

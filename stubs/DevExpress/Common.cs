@@ -134,7 +134,6 @@ namespace DevExpress.XtraEditors.Controls
     {
         public OpenLinkEventArgs(object editValue) { EditValue = editValue; }
         public object EditValue { get; set; }
-        public bool Handled { get; set; }
     }
 }
 
@@ -206,7 +205,6 @@ namespace DevExpress.XtraEditors.Repository
         internal ComboBoxItemCollection(ComboBoxEdit owner) { _owner = owner; }
 
         public int Count { get { return _owner.Items.Count; } }
-        public object this[int index] { get { return _owner.Items[index]; } }
         public int Add(object item) { return _owner.Items.Add(item); }
 
         public void AddRange(ICollection items)

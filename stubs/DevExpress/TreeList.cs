@@ -58,11 +58,6 @@ namespace DevExpress.XtraTreeList.Nodes
             if (columnIndex == 0)
                 Text = value != null ? value.ToString() : string.Empty;
         }
-
-        public object GetValue(int columnIndex)
-        {
-            return columnIndex >= 0 && columnIndex < _values.Length ? _values[columnIndex] : null;
-        }
     }
 
     public class TreeListNodes : IEnumerable
@@ -135,7 +130,6 @@ namespace DevExpress.XtraTreeList
         internal TreeListMultiSelection(TreeList owner) { _owner = owner; }
 
         public int Count { get { return List.Count; } }
-        public TreeListNode this[int index] { get { return List[index]; } }
         public bool Contains(TreeListNode node) { return List.Contains(node); }
         public void Clear() { _owner.ClearSelection(); }
         public IEnumerator GetEnumerator() { return List.ToArray().GetEnumerator(); }
