@@ -264,6 +264,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     {
                         this.blockAccessComboBox.SelectedIndex = GetDataBlockAccessConditionIndex(memoryMapLocation.BlockAccess);
                         this.SectorTrailerAccessComboBox.SelectedIndex = GetSectorTrailerIndex(memoryMapLocation.SectorTrailerAccess);
+                        this.authKeySectorTrailerComboBox.SelectedIndex = GetIndexFromAuthKeyType(memoryMapLocation.AuthKeySectorTrailer);
                         setAccessConditions = true;
                     }
 

@@ -24,10 +24,10 @@ namespace HidGlobal.Smartcard.CardEdge.Mifare
     public enum DataBlockAccessCondition : byte
     {
         AKey_Read_Write_BKey_Read_Write = 0, // 000 read A|B, write A|B (factory)
-        Transport_Config = 1,                // 001 read A|B, decrement A|B only (value block)
+        AKey_Read_Only_BKey_Read_Write = 1,  // 001 read A|B, decrement A|B only (value block)
         AKey_Read_Only_BKey_Read_Only = 2,   // 010 read A|B
         AKey_Write_BKey_Write = 3,           // 011 read B, write B
-        AKey_Read_Only_BKey_Read_Write = 4,  // 100 read A|B, write B
+        Transport_Config = 4,                // 100 read A|B, write B
         BKey_Read_Only = 5,                  // 101 read B
         AKey_Read_Only_BKey_Write_Only = 6,  // 110 read A|B, write B (value block)
     }

@@ -16,10 +16,9 @@
 // - Legacy application in sector 1: trailer with the legacy keys and the same access bits;
 //     block 1 of sector 1 = 4C ("L") | PAC length in bits (1-112) | PAC packed MSB first, zero-padded.
 //     Block 0 is left to the caller (e.g. a signature).
-// Credits: an SO PAC takes a LegacySoGenuine/LegacySoNonGenuine credit when written with the
-// standard SO key B (P+0B020102), else a SoGenuine/SoNonGenuine credit; a legacy PAC a
-// LegacyGenuine/LegacyNonGenuine credit; key rolling a KeyRolling credit ("Genuine": the card
-// carries the marker). A counter the SAM does not list is not metered.
+// Credits: an SO PAC takes a SoGenuine/SoNonGenuine credit, a legacy PAC a
+// LegacyGenuine/LegacyNonGenuine credit, key rolling a KeyRolling credit ("Genuine": the card
+// carries the marker). A counter the SAM does not list has no credits.
 // Errors: Authenticate reports an OID the SAM lacks as ArtemisMessageException
 // AccessDeniedKeyNotEnabled; the other operations report it as MifareProgrammerException
 // AccessDeniedKeyNotEnabled.
@@ -120,7 +119,6 @@ namespace HidGlobal.UniversalEncoder.Stubs.MifareProgrammer
         private const string KeyPrefix = "2B0601040181E43801010201";
         private const string TransportKeyA = KeyPrefix + "0B010101";
         private const string MadKeyA = KeyPrefix + "0B030201";
-        private const string StandardSoKeyB = KeyPrefix + "0B020102";
         private static readonly byte[] FactoryAccess = { 0xFF, 0x07, 0x80, 0x69 };
         private static readonly byte[] MadAccess = { 0x78, 0x77, 0x88, 0xC1 };
         private static readonly byte[] AppAccess = { 0x78, 0x77, 0x88, 0x00 };
@@ -243,10 +241,9 @@ namespace HidGlobal.UniversalEncoder.Stubs.MifareProgrammer
             if (pac == null)
                 throw Error(ErrorInvalidParameter, "The PAC does not fit the SO application's " + header[2] + " sector(s).");
 
-            bool genuine = FindMarker(r) > 0, elite = !string.Equals(keyOid, StandardSoKeyB, StringComparison.OrdinalIgnoreCase);
-            CounterType counter = elite ? (genuine ? CounterType.SoGenuine : CounterType.SoNonGenuine) : (genuine ? CounterType.LegacySoGenuine : CounterType.LegacySoNonGenuine);
-            MifareProgrammerStatus empty = elite ? (genuine ? NoCounterCreditsPacsCrdtB4 : NoCounterCreditsPacsCrdtF4)
-                                                 : (genuine ? NoCounterCreditsPacsCrdtB3 : NoCounterCreditsPacsCrdtF3);
+            bool genuine = FindMarker(r) > 0;
+            CounterType counter = genuine ? CounterType.SoGenuine : CounterType.SoNonGenuine;
+            MifareProgrammerStatus empty = genuine ? NoCounterCreditsPacsCrdtB4 : NoCounterCreditsPacsCrdtF4;
             Charge(r, counter, empty, () =>
             {
                 for (int i = 0; i < area.Count; i++)
@@ -575,16 +572,14 @@ namespace HidGlobal.UniversalEncoder.Stubs.MifareProgrammer
             return -1;
         }
 
-        /// <summary>Takes one credit of the counter around <paramref name="write"/>, if the SAM meters it.</summary>
+        /// <summary>Takes one credit of the counter around <paramref name="write"/>; a counter the SAM lacks has none.</summary>
         private static void Charge(ReaderState r, CounterType counter, MifareProgrammerStatus noCredits, Action write)
         {
             int left;
-            bool metered = r.Counters.TryGetValue(counter, out left);
-            if (metered && left <= 0)
+            if (!r.Counters.TryGetValue(counter, out left) || left <= 0)
                 throw Error(noCredits, "The SAM has no " + counter + " credits left.");
             write();
-            if (metered)
-                r.SetCounter(counter, left - 1);
+            r.SetCounter(counter, left - 1);
         }
 
         /// <summary>Bits packed MSB first into <paramref name="size"/> bytes, or null if they do not fit.</summary>

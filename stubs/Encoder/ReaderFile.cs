@@ -5,7 +5,7 @@
 // are ignored, and so is a '#' comment after a value. Hex values may contain spaces.
 //   sam channel-key = <32 hex digits>     the secure-channel key StartSecureSession must match
 //   sam applet = <version> | none         version of the SAM's MIFARE applet ("none": not loaded)
-//   sam counter <CounterType> = <n>       credits left; a counter type not listed is not metered
+//   sam counter <CounterType> = <n>       credits left; a counter type not listed has no credits
 //   sam key <OID in hex> = <hex value>    the key value the SAM holds for that key OID
 //   card type = mini | 1k | 4k | none     the card in the field ("none": the field is empty)
 //   card csn = <hex>                      the card serial number a field scan reports
