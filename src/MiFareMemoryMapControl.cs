@@ -427,8 +427,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     switch (blockAccess)
                     {
                         case DataBlockAccessCondition.AKey_Read_Write_BKey_Read_Write:
-                        case DataBlockAccessCondition.Transport_Config:
                         case DataBlockAccessCondition.AKey_Read_Only_BKey_Read_Write:
+                        case DataBlockAccessCondition.Transport_Config:
                         case DataBlockAccessCondition.AKey_Read_Only_BKey_Write_Only:
                             return false;
 
