@@ -63,6 +63,8 @@ namespace Example
             string key = Keys.SecureChannelKey;
             o.WriteLine($"Plug-in {Plugin.PluginID}: {Plugin} - {Plugin.PluginDescription}");
             o.WriteLine($"Supports legacy {Plugin.SupportsLegacyCredentials}, custom data {Plugin.SupportsCustomData}, key creation {Plugin.SupportsKeyCreation}, memory mapping {Plugin.SupportsMemoryMapping}, app PIN {Plugin.SupportsHidAppPinEntry}, unique CSN {Plugin.SupportsUniqueCSN}; image {Plugin.LargePluginImage.Width}x{Plugin.LargePluginImage.Height}");
+            IWorkOrderInstruction instruction = Plugin.CreateWorkOrderInstruction();
+            o.WriteLine($"New objects: {Plugin.CreateKeySet().GetType().Name}, {Plugin.CreateMemoryMapConfiguration().GetType().Name}, {instruction.GetType().Name} ({instruction.InstructionType} {instruction.DataType} {instruction.CredentialType})");
             byte[] csn;
             o.WriteLine($"ConnectToCard: {Plugin.ConnectToCard(reader, key, out csn)} {Hex(csn)}");
             o.WriteLine($"ReadCSN: {Hex(Plugin.ReadCSN(reader, key))}");

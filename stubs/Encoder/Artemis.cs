@@ -20,25 +20,16 @@ namespace HidGlobal.Asn1.Messaging.Artemis
         }
     }
 
-    /// <summary>What a field scan found: the serial number and the anti-collision answer (ATQA, SAK).</summary>
+    /// <summary>What a field scan found: the serial number and the SAK of the anti-collision answer.</summary>
     public class CardInfo
     {
-        public CardInfo(byte[] csn, byte[] atqa, byte sak)
+        internal CardInfo(byte[] csn, MifareType type)
         {
             Csn = csn;
-            Atqa = atqa;
-            Sak = sak;
-        }
-
-        internal CardInfo(byte[] csn, MifareType type)
-            : this(csn,
-                   type == MifareType.TypeClassic4k ? new byte[] { 0x02, 0x00 } : new byte[] { 0x04, 0x00 },
-                   (byte)(type == MifareType.TypeClassic4k ? 0x18 : type == MifareType.TypeClassicMini ? 0x09 : 0x08))
-        {
+            Sak = (byte)(type == MifareType.TypeClassic4k ? 0x18 : type == MifareType.TypeClassicMini ? 0x09 : 0x08);
         }
 
         public byte[] Csn { get; private set; }
-        public byte[] Atqa { get; private set; }
         public byte Sak { get; private set; }
     }
 }
@@ -121,13 +112,11 @@ namespace HidGlobal.Smartcard.CardEdge.Artemis.Interpreter
 
     public class ResidentAssemblyInfo
     {
-        public ResidentAssemblyInfo(string name, Version version)
+        public ResidentAssemblyInfo(Version version)
         {
-            Name = name;
             Version = version;
         }
 
-        public string Name { get; private set; }
         public Version Version { get; private set; }
     }
 
@@ -150,7 +139,7 @@ namespace HidGlobal.Smartcard.CardEdge.Artemis.Interpreter
             Version version = sam.State.Applet;
             if (version == null || !string.Equals(name, MifareApplet, StringComparison.OrdinalIgnoreCase))
                 throw new ApplicationManagerException(ApplicationManagerStatus.ApplicationNotFound, "Applet '" + name + "' is not loaded in the SAM.");
-            info = new ResidentAssemblyInfo(MifareApplet, version);
+            info = new ResidentAssemblyInfo(version);
             return true;
         }
     }
