@@ -257,6 +257,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 // Access combos are taken from the first location only; the getter gives every
                 // location the same values.
                 bool setAccessConditions = false;
+                memMapTreeList.Selection.Clear();
 
                 foreach (var memoryMapLocation in value)
                 {
@@ -277,8 +278,6 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                         foreach (var node in nodes)
                         {
-                            // Nodes are only selected here, never deselected, so an earlier
-                            // selection stays alongside the new one.
                             node.Selected = true;
                         }
                     }

@@ -60,15 +60,12 @@ public class ScreenTests : IDisposable
         Assert.Equal("12345", edited.FormatInfo.Parameters.Single(p => p.Name == "Card Number").Value);
         Assert.Equal("Standard", Assert.IsType<MiFareKeySet>(edited.KeySet).HidAccessKeySetConfig);
 
+        // A stored custom order comes back with exactly its stored memory map.
         pages.Clear();
-        IWorkOrderInstruction cancelled = RunWizard(host, host.Plugin.CreateWorkOrderInstruction(), reader, w =>
-        {
-            Find<CheckEdit>(w, "customDataRadioButton").Checked = true;
-            Walk(w, pages);
-            w.ClickCancel();
-        });
+        IWorkOrderInstruction custom = RunWizard(host, host.Load(Sample("workorders", "write-custom.xml")), reader, w => { Walk(w, pages); w.ClickFinish(); });
         Assert.Equal(new[] { "welcomeWizardPage1", "formatSelectWizardPage", "memMapWizardPage", "selectKeyWizardPage", "completionWizardPage1" }, pages);
-        Assert.Null(cancelled);
+        Assert.Equal("4.0 4.1 5.0", string.Join(" ", ((MiFareMemoryMapConfig)custom.MemoryMapConfig).SelectedMemoryLocations.Select(l => l.SectorNumber + "." + l.StartBlockNumber)));
+        Assert.Null(RunWizard(host, host.Plugin.CreateWorkOrderInstruction(), reader, w => w.ClickCancel()));
         Directory.Delete(dir, true);
     }
 
