@@ -42,7 +42,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         /// <summary>
         /// Sectors 32 to 39 offer blocks 0 to 14; the lower sectors listed offer blocks 0 to 2.
         /// </summary>
-        List<MiFareMemoryMapLocation> _memMap4k = new List<MiFareMemoryMapLocation>(new MiFareMemoryMapLocation[38] {
+        List<MiFareMemoryMapLocation> _memMap4k = new List<MiFareMemoryMapLocation>(new MiFareMemoryMapLocation[39] {
             new MiFareMemoryMapLocation(1, 0, 2),
             new MiFareMemoryMapLocation(2, 0, 2),
             new MiFareMemoryMapLocation(3, 0, 2),
@@ -63,6 +63,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             new MiFareMemoryMapLocation(18, 0, 2),
             new MiFareMemoryMapLocation(19, 0, 2),
             new MiFareMemoryMapLocation(20, 0, 2),
+            new MiFareMemoryMapLocation(21, 0, 2),
             new MiFareMemoryMapLocation(22, 0, 2),
             new MiFareMemoryMapLocation(23, 0, 2),
             new MiFareMemoryMapLocation(24, 0, 2),

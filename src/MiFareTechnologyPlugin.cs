@@ -420,6 +420,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 }
                 finally
                 {
+                    sam.TurnOffField();
                 }
             }
 
@@ -526,10 +527,10 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             using (IUniversalEncoderDispatcher dispatcher = DispatcherFactory.BuildDispatcher(targetReaderPcscName))
             using (HidGlobal.Smartcard.CardEdge.Artemis.ArtemisSam sam = dispatcher.GetArtemisSam())
             using (HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareProgrammer mifareProgrammer = new HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareProgrammer(sam))
+            try
             {
-                // This secure session setup has no outer catch, unlike the other methods. A failed
-                // scan or genuineness check therefore escapes to the caller as an exception
-                // instead of returning false.
+                // As in the other methods, a failed scan or genuineness check returns false and
+                // the RF field is turned off on every exit.
                 try
                 {
                     mifareProgrammer.SecureChannelMasterKey = secureChannelKey;
@@ -641,6 +642,21 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                 return true;
             }
+            catch (HidGlobal.Asn1.Messaging.Artemis.Support.ArtemisMessageException aEx)
+            {
+                if (aEx.ErrorCode != HidGlobal.Asn1.Messaging.Artemis.ErrorCode.EnumType.CardNotFound)
+                    Logging.Instance.LogException(this, System.Diagnostics.TraceEventType.Error, aEx);
+            }
+            catch (System.Exception ex)
+            {
+                Logging.Instance.LogException(this, System.Diagnostics.TraceEventType.Error, ex);
+            }
+            finally
+            {
+                sam.TurnOffField();
+            }
+
+            return false;
         }
     }
 }

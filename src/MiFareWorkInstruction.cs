@@ -477,6 +477,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                             case CredentialType.Legacy:
                                 {
                                     keyList.AddRange(this.GetLegacyAppRequiredKeys(executeInfo));
+                                    if (this.InstructionType == WorkInstructionType.Write)
+                                        keyList.AddRange(this.GetMADKeys(executeInfo));
                                     break;
                                 }
                             case CredentialType.Sio:
@@ -724,8 +726,9 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                         return false;
                     }
 
-                    // Analyze MAD sector to see if we can update
-                    bool result = (trailerBlock[9] & 0x80) == 0x80;
+                    // Analyze MAD sector to see if we can update. Only MAD1's general purpose byte
+                    // carries the MAD available bit; MAD2's is written as 0x00.
+                    bool result = version == MadVersion.Version2 || (trailerBlock[9] & 0x80) == 0x80;
                     if (result == true)
                     {
                         foreach (byte[] madSectorBlock in madData)
@@ -777,7 +780,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                     // needless trailer write.
                                     if (madWriteKeyB != madChangeWriteKeyB)
                                     {
-                                        this.ChangeMadSectorKeys(programmer, MifareKeyType.B, version, madWriteKeyB, madReadKeyA, madChangeWriteKeyB, firstBlockForAuth);
+                                        if (this.ChangeMadSectorKeys(programmer, MifareKeyType.B, version, madWriteKeyB, madReadKeyA, madChangeWriteKeyB, firstBlockForAuth))
+                                            madWriteKeyB = madChangeWriteKeyB;
                                     }
                                 }
                             }

@@ -1252,7 +1252,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			WorkInstruction.ReadCSNOnly = rdoReadCSN.Checked ? true : false;
 			if (GenuineSoInfo != null)
 			{
-				GenuineSoInfo.AutoDetectSoLocation = (soOriginalSectorNumComboBox.SelectedIndex == 0);
+				GenuineSoInfo.AutoDetectSoLocation = InstructionType != ELBETO.UniversalProgrammer.Base.WorkInstructionType.Write && (soOriginalSectorNumComboBox.SelectedIndex == 0);
 				GenuineSoInfo.CardType = cardTypeComboBox.SelectedIndex == 0 ? MiFareCardType.MiFare1k : MiFareCardType.MiFare4k;
 				GenuineSoInfo.SoSectorNumber = (soOriginalSectorNumComboBox.SelectedItem != null && soOriginalSectorNumComboBox.SelectedItem is int) ?
 					(int)(soOriginalSectorNumComboBox.SelectedItem) :

@@ -94,6 +94,8 @@ namespace Tests
             Assert.Equal(Enumerable.Range(1, 15).Select(s => prefix + s + "/" + (s == 2 ? 317 : 0)), lines.Skip(1).Take(15));
             Assert.Equal("Credential Type:Genuine ELBETO", lines[16]);
             Assert.Equal(17, lines.Length);
+            Assert.False(Plugin.GetCardInfo(b.Reader("empty"), b.Key, out info));   // no card
+            Assert.DoesNotContain("[Error]", b.Log);
         }
 
         // Without a MAD: legacy key A on sector 1 -> legacy line; transport key A and no legacy

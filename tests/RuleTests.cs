@@ -37,7 +37,7 @@ namespace Tests
 
         [Theory]
         [InlineData("read-sio", "", "SA MA MB TA", "")]
-        [InlineData("write-legacy", "", "LB TA LA", "")]
+        [InlineData("write-legacy", "", "LB TA LA MA MB TA", "")]
         [InlineData("read-legacy", "", "LA", "")]
         [InlineData("write-both", "", "LB TA LA TA SB SE SA MA MB TA", "")]
         [InlineData("write-sio", "Site1", "TA 1B 1E 1A MA MB TA", "Site1")]
@@ -124,6 +124,28 @@ namespace Tests
             Assert.Equal(Bench.Trailer(r, "MA", "78778800", "MB"), Bench.Block(r, 67));
             Assert.Equal(Bench.Trailer(r, "MA", "787788C3", "MB"), Bench.Block(r, 3));  // MAD1 says: MAD2 present
             Assert.True(b.Execute(b.Order("read-sio", o => { o.MifareGenuineSo.AutoDetectSoLocation = false; o.MifareGenuineSo.SoSectorNumber = 17; }), r));
+            var custom = CustomOrder("write-custom", (k, l, m) => { m.CardType = MiFareCardType.MiFare4k; m.UpdateMad = true; l.SectorNumber = 20; });
+            custom.CustomInfo.CurrentValue = Bench.Bytes(D1);
+            Assert.True(b.Execute(custom, r));                                  // MAD2 updated a second time
+            Assert.Equal("1248", Bench.MadEntry(Bench.Bytes(Bench.Block(r, 64) + Bench.Block(r, 65) + Bench.Block(r, 66)), 4));
+        }
+
+        // An issued MAD re-keyed to another key B, then given the new entry with that key.
+        [Fact]
+        public void Mad_NewKeyBThenUpdated()
+        {
+            string r = b.Reader("blank1k");
+            Assert.True(b.Run("write-custom", r, WorkOrderTests.Data48));
+            var again = CustomOrder("write-custom", (k, l, m) =>
+            {
+                k.OverwriteExistingKeys = m.UpdateMad = true;
+                k.ChangeMadWriteKeyB.OID = Bench.Oid["1M"];
+                (l.SectorNumber, m.MadApplicationID) = (6, 0x1234);
+            });
+            again.CustomInfo.CurrentValue = Bench.Bytes(D1);
+            Assert.True(b.Execute(again, r));
+            Assert.Equal("3412", Bench.MadEntry(Bench.Mad(r), 6));
+            Assert.Equal(Bench.Trailer(r, "MA", WorkOrderTests.MadAccess, "1M"), Bench.Block(r, 3));
         }
 
         // Write D1 with the access setting applied to the trailer, write D2 under it, then read: the

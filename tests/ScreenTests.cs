@@ -65,6 +65,12 @@ public class ScreenTests : IDisposable
         IWorkOrderInstruction custom = RunWizard(host, host.Load(Sample("workorders", "write-custom.xml")), reader, w => { Walk(w, pages); w.ClickFinish(); });
         Assert.Equal(new[] { "welcomeWizardPage1", "formatSelectWizardPage", "memMapWizardPage", "selectKeyWizardPage", "completionWizardPage1" }, pages);
         Assert.Equal("4.0 4.1 5.0", string.Join(" ", ((MiFareMemoryMapConfig)custom.MemoryMapConfig).SelectedMemoryLocations.Select(l => l.SectorNumber + "." + l.StartBlockNumber)));
+        // A write on sector 1 (the first item: writing offers no auto-detect) keeps that sector.
+        var sector1 = (MiFareWorkInstruction)host.Load(Sample("workorders", "write-sio.xml"));
+        sector1.MifareGenuineSo.SoSectorNumber = 1;
+        pages.Clear();
+        var so = ((MiFareWorkInstruction)RunWizard(host, sector1, reader, w => { Walk(w, pages); w.ClickFinish(); })).MifareGenuineSo;
+        Assert.Equal("1 False", $"{so.SoSectorNumber} {so.AutoDetectSoLocation}");
         Assert.Null(RunWizard(host, host.Plugin.CreateWorkOrderInstruction(), reader, w => w.ClickCancel()));
         Directory.Delete(dir, true);
     }
@@ -152,8 +158,9 @@ public class ScreenTests : IDisposable
         var restored = new MiFareMemoryMapControl();
         using (Hosted(restored, () => { restored.DataType = DataType.Custom; restored.InstructionType = WorkInstructionType.Write; MemMap.SetValue(restored, stored); }))
         {
-            TreeListNode last = Find<TreeList>(restored, "memMapTreeList").Nodes[0].Nodes.Cast<TreeListNode>().Last();
-            Assert.Equal(Tuple.Create("Sector_39", 15), Tuple.Create(last.Text, last.Nodes.Count));
+            TreeListNode[] sectors = Find<TreeList>(restored, "memMapTreeList").Nodes[0].Nodes.Cast<TreeListNode>().ToArray();
+            Assert.Equal(Enumerable.Range(1, 39).Select(s => "Sector_" + s), sectors.Select(n => n.Text));
+            Assert.Equal(15, sectors.Last().Nodes.Count);
             Assert.Equal("00FF", Find<Control>(restored, "madAppIDTextBox").Text);
             Assert.Equal("MiFare4k False True FF: 33.2 33.3 33.4 / AKey_Write_BKey_Write BKey_Read_Write B", Summary(restored));
         }
