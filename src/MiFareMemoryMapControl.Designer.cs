@@ -238,8 +238,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             this.Controls.Add(this.changeAccessConditionsGroup);
             this.Controls.Add(this.groupControl1);
             this.Name = "MiFareMemoryMapControl";
-            this.Load += new System.EventHandler(this.iClassMemoryMapControl_Load);
-            this.VisibleChanged += new System.EventHandler(this.iClassMemoryMapControl_VisibleChanged);
+            this.Load += new System.EventHandler(this.MiFareMemoryMapControl_Load);
+            this.VisibleChanged += new System.EventHandler(this.MiFareMemoryMapControl_VisibleChanged);
             ((System.ComponentModel.ISupportInitialize)(this.memMapTreeList)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.cardConfigComboBox.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.blockAccessComboBox.Properties)).EndInit();

@@ -478,7 +478,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             memMapTreeList.EndUpdate();
         }
 
-        private void iClassMemoryMapControl_Load(object sender, EventArgs e)
+        private void MiFareMemoryMapControl_Load(object sender, EventArgs e)
         {
             SetCardConfigComboBoxEnabled();
             // Hooked here rather than in the constructor, so the default trailer access set there
@@ -492,7 +492,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             SetCardConfigComboBoxEnabled();
         }
 
-        private void iClassMemoryMapControl_VisibleChanged(object sender, EventArgs e)
+        private void MiFareMemoryMapControl_VisibleChanged(object sender, EventArgs e)
         {
             SetCardConfigComboBoxEnabled();
         }

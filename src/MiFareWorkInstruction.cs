@@ -318,7 +318,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                         catch (ArtemisMessageException artemisEx)
                         {
-                            this.ProcessArtemisMessaginException(artemisEx, out errorMsg);
+                            this.ProcessArtemisMessageException(artemisEx, out errorMsg);
                         }
                         catch (MifareProgrammerException mifareEx)
                         {
@@ -385,7 +385,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         /// The counterpart of ProcessMifareProgrammerException for the encoder's messages: returns
         /// true only for a missing card, which has its own message. The exception is always logged.
         /// </summary>
-        private bool ProcessArtemisMessaginException(ArtemisMessageException amex, out string errorMsg)
+        private bool ProcessArtemisMessageException(ArtemisMessageException amex, out string errorMsg)
         {
             Logging.Instance.LogException(this, TraceEventType.Error, amex);
             if (amex.ErrorCode == ErrorCode.EnumType.CardNotFound)
@@ -1207,7 +1207,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                         }
                         catch (ArtemisMessageException amex)
                         {
-                            this.ProcessArtemisMessaginException(amex, out errorMsg);
+                            this.ProcessArtemisMessageException(amex, out errorMsg);
                             return false;
                         }
                         catch (Exception ex)
@@ -1673,7 +1673,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (ArtemisMessageException aex)
             {
-                this.ProcessArtemisMessaginException(aex, out errorMsg);
+                this.ProcessArtemisMessageException(aex, out errorMsg);
                 return false;
             }
             catch (MifareProgrammerException mex)
@@ -1752,7 +1752,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (ArtemisMessageException aex)
             {
-                this.ProcessArtemisMessaginException(aex, out errorMsg);
+                this.ProcessArtemisMessageException(aex, out errorMsg);
                 return false;
             }
             catch (MifareProgrammerException mex)
@@ -1831,7 +1831,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (ArtemisMessageException amex)
             {
-                this.ProcessArtemisMessaginException(amex, out errorMsg);
+                this.ProcessArtemisMessageException(amex, out errorMsg);
                 return false;
             }
             catch (MifareProgrammerException mpex)
@@ -1911,7 +1911,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (ArtemisMessageException amex)
             {
-                this.ProcessArtemisMessaginException(amex, out errorMsg);
+                this.ProcessArtemisMessageException(amex, out errorMsg);
                 return false;
             }
             catch (Exception ex)
@@ -1997,7 +1997,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 }
                 catch (ArtemisMessageException amex)
                 {
-                    this.ProcessArtemisMessaginException(amex, out errorMsg);
+                    this.ProcessArtemisMessageException(amex, out errorMsg);
                     Logging.Instance.LogEvent(this, TraceEventType.Error, Properties.Resources.ErrorCreatingSoElbetoAccessApp);
                     return false;
                 }
@@ -2085,7 +2085,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (ArtemisMessageException amex)
             {
-                this.ProcessArtemisMessaginException(amex, out errorMsg);
+                this.ProcessArtemisMessageException(amex, out errorMsg);
                 Logging.Instance.LogEvent(this, TraceEventType.Error, Properties.Resources.ErrorCreatingSoElbetoAccessApp);
                 return false;
             }
@@ -2123,7 +2123,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (ArtemisMessageException amex)
             {
-                this.ProcessArtemisMessaginException(amex, out errorMsg);
+                this.ProcessArtemisMessageException(amex, out errorMsg);
                 return false;
             }
             catch (Exception ex)
@@ -2195,7 +2195,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             }
             catch (ArtemisMessageException amex)
             {
-                this.ProcessArtemisMessaginException(amex, out errorMsg);
+                this.ProcessArtemisMessageException(amex, out errorMsg);
                 return false;
             }
             catch (MifareProgrammerException mex)

@@ -246,7 +246,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			this.elbetoAccessAppRadioButton.Properties.DisplayValueGrayed = resources.GetString("elbetoAccessAppRadioButton.Properties.DisplayValueGrayed");
 			this.elbetoAccessAppRadioButton.Properties.DisplayValueUnchecked = resources.GetString("elbetoAccessAppRadioButton.Properties.DisplayValueUnchecked");
 			this.elbetoAccessAppRadioButton.Properties.RadioGroupIndex = 1;
-			this.elbetoAccessAppRadioButton.CheckedChanged += new System.EventHandler(this.formatDataRadioButton_CheckedChanged);
+			this.elbetoAccessAppRadioButton.CheckedChanged += new System.EventHandler(this.elbetoAccessAppRadioButton_CheckedChanged);
 			// 
 			// customDataRadioButton
 			// 
@@ -383,7 +383,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			this.formattedCustomAppCheckEdit.Properties.DisplayValueUnchecked = resources.GetString("formattedCustomAppCheckEdit.Properties.DisplayValueUnchecked");
 			this.formattedCustomAppCheckEdit.Properties.RadioGroupIndex = 3;
 			this.formattedCustomAppCheckEdit.TabStop = false;
-			this.formattedCustomAppCheckEdit.CheckedChanged += new System.EventHandler(this.ieFormatCheckEdit1_CheckedChanged);
+			this.formattedCustomAppCheckEdit.CheckedChanged += new System.EventHandler(this.formattedCustomAppCheckEdit_CheckedChanged);
 			// 
 			// stdCustomAppCheckEdit
 			// 
@@ -623,7 +623,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			this.Controls.Add(this.wizardControl1);
 			this.Name = "MiFareWorkOrderWizard";
 			this.ShowIcon = false;
-			this.Shown += new System.EventHandler(this.GenericWorkOrderWizard_Shown);
+			this.Shown += new System.EventHandler(this.MiFareWorkOrderWizard_Shown);
 			((System.ComponentModel.ISupportInitialize)(this.wizardControl1)).EndInit();
 			this.wizardControl1.ResumeLayout(false);
 			this.formatSelectWizardPage.ResumeLayout(false);
@@ -1269,7 +1269,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			}
 		}
 
-		private void formatDataRadioButton_CheckedChanged(object sender, System.EventArgs e)
+		private void elbetoAccessAppRadioButton_CheckedChanged(object sender, System.EventArgs e)
 		{
 			formatControlsPanel.Enabled = elbetoAccessAppRadioButton.Checked || formattedCustomAppCheckEdit.Checked;
             ElbetoAccessAppGroup.Visible = elbetoAccessAppRadioButton.Checked;
@@ -1340,7 +1340,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			AddFormat();
 		}
 
-        private void GenericWorkOrderWizard_Shown(object sender, System.EventArgs e)
+        private void MiFareWorkOrderWizard_Shown(object sender, System.EventArgs e)
         {
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
         }
@@ -1367,7 +1367,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			formatControlsPanel.Enabled = elbetoAccessAppRadioButton.Checked || formattedCustomAppCheckEdit.Checked;			
 		}
 
-		private void ieFormatCheckEdit1_CheckedChanged(object sender, System.EventArgs e)
+		private void formattedCustomAppCheckEdit_CheckedChanged(object sender, System.EventArgs e)
 		{
 			formatControlsPanel.Enabled = elbetoAccessAppRadioButton.Checked || formattedCustomAppCheckEdit.Checked;
 		}
