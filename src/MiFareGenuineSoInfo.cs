@@ -57,13 +57,13 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
         private MiFareCardType _cardType = MiFareCardType.MiFare1k;
         private bool _autoDetectSoLocation = true;
-        private int _soSectorNumber = 2;
+        private int _soSectorNumber = MiFareWorkInstruction.DEFAULT_MIFARE_SO_APP_SECTOR;
         private int _moveSoSectorNumber = 14;
         private MifareKeyType _moveSectorKeyType = MifareKeyType.A;
         /// <summary>
         /// Default key identifier for the move sector, kept as hex text; no format check is made
         /// when it is set.
         /// </summary>
-        private string _moveSectorKeyOid = "2B0601040181E438010102010B010101";
+        private string _moveSectorKeyOid = MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID;
     }
 }

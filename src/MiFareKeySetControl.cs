@@ -28,25 +28,25 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         private Key DefaultSoEncryptionKey = new Key()
         {
             KeyLabel = "Default SO Encryption Key",
-            OID = "2B0601040181E438010102010C0301"
+            OID = MiFareWorkInstruction.SO_ENCRYPTION_KEY_OID
         };
 
         private Key DefaultTransportKeyA = new Key()
         {
             KeyLabel = Resources.DefaultKeyA,
-            OID = "2B0601040181E438010102010B010101"
+            OID = MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID
         };
 
         private Key DefaultTransportKeyB = new Key()
         {
             KeyLabel = Resources.DefaultKeyB,
-            OID = "2B0601040181E438010102010B010102"
+            OID = MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_B_OID
         };
 
         private Key DefaultMadWriteKeyB = new Key()
         {
             KeyLabel = Resources.DefaultMadWriteKeyB,
-            OID = "2B0601040181E438010102010B030301"
+            OID = MiFareWorkInstruction.MIFARE_MAD_HID_KEY_B_OID
         };
 
         #endregion
@@ -277,8 +277,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     {
                         // Reached for Desfire or when no set was stored. Selection is left
                         // unchanged if "Standard" is not in the list.
-                        if (ddlKeySet.Properties.Items.Contains("Standard"))
-                            ddlKeySet.SelectedItem = "Standard";
+                        if (ddlKeySet.Properties.Items.Contains(MiFareWorkInstruction.MIFARE_STANDARD_KEYSET_IDENTIFIER))
+                            ddlKeySet.SelectedItem = MiFareWorkInstruction.MIFARE_STANDARD_KEYSET_IDENTIFIER;
                     }
 
                     if (this.InstructionType == WorkInstructionType.Erase)
@@ -293,8 +293,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                         }
                         else
                         {
-                            if (ddlRollKeySet.Properties.Items.Contains("Standard"))
-                                ddlRollKeySet.SelectedItem = "Standard";
+                            if (ddlRollKeySet.Properties.Items.Contains(MiFareWorkInstruction.MIFARE_STANDARD_KEYSET_IDENTIFIER))
+                                ddlRollKeySet.SelectedItem = MiFareWorkInstruction.MIFARE_STANDARD_KEYSET_IDENTIFIER;
                         }                      
                     }
                 break;

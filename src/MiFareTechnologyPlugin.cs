@@ -622,8 +622,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                 // it authenticates and the legacy credential read also succeeds,
                                 // no credential type line is added. Only a failure here reports a
                                 // custom application.
-                                mifareProgrammer.Authenticate(startBlockIndex, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A, "2B0601040181E438010102010B010101");
-                                var ba = mifareProgrammer.ReadLegacyCredentials("2B0601040181E438010102010B010101", HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A);
+                                mifareProgrammer.Authenticate(startBlockIndex, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A, MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID);
+                                var ba = mifareProgrammer.ReadLegacyCredentials(MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A);
                             }
                             catch
                             {

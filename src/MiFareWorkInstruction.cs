@@ -95,7 +95,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         }
         public override uint PluginID
         {
-            get { return 0x00000002; }
+            get { return MiFareTechnologyPlugin.PLUGIN_ID_MIFARE; }
         }
 
         public override bool Execute(WorkOrderExecuteInfo encoderInfo, out string errorMsg)

@@ -756,7 +756,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
 		private ELBETO.UniversalProgrammer.Base.Key DefaultTransportKey = new ELBETO.UniversalProgrammer.Base.Key { 
             KeyLabel = Properties.Resources.DefaultTransportKey, 
-            OID = "2B0601040181E438010102010B010101" 
+            OID = MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID 
         };
 
 		private string _readerName;
@@ -1038,7 +1038,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 				{
 					soOriginalSectorNumComboBox.SelectedItem = soOriginalSectorNumComboBox.Properties.Items.Contains(GenuineSoInfo.SoSectorNumber) ? 
 						GenuineSoInfo.SoSectorNumber : 
-						2;
+						MiFareWorkInstruction.DEFAULT_MIFARE_SO_APP_SECTOR;
 				}
 
 				newSoSectorNumComboBox.SelectedItem = newSoSectorNumComboBox.Properties.Items.Contains(GenuineSoInfo.MoveSoSectorNumber) ? GenuineSoInfo.MoveSoSectorNumber : 0;
@@ -1256,7 +1256,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 				GenuineSoInfo.CardType = cardTypeComboBox.SelectedIndex == 0 ? MiFareCardType.MiFare1k : MiFareCardType.MiFare4k;
 				GenuineSoInfo.SoSectorNumber = (soOriginalSectorNumComboBox.SelectedItem != null && soOriginalSectorNumComboBox.SelectedItem is int) ?
 					(int)(soOriginalSectorNumComboBox.SelectedItem) :
-					2;
+					MiFareWorkInstruction.DEFAULT_MIFARE_SO_APP_SECTOR;
 				GenuineSoInfo.MoveSoSectorNumber = (newSoSectorNumComboBox.SelectedItem != null && newSoSectorNumComboBox.SelectedItem is int) ?
 					(int)(newSoSectorNumComboBox.SelectedItem):
 					3;
