@@ -168,7 +168,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
             {
                 _workInstructionType = value;
                 this.ddlRollKeySet.Visible = rollKeySetLabel.Visible = _workInstructionType == WorkInstructionType.Erase;
-                overwriteKeysCheckEdit.Visible = (_workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Write);
+                overwriteKeysCheckEdit.Visible = _workInstructionType == WorkInstructionType.Write;
                 // SetDataTypeControls recomputes overwriteKeysCheckEdit.Visible and also requires
                 // DataType.Custom, so its value is the one that stands.
                 this.SetDataTypeControls();
@@ -201,9 +201,9 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         private void SetDataTypeControls()
         {
             //overwrite keys(default keys) 
-            this.overwriteKeysCheckEdit.Visible = (_dataType == DataType.Custom && (_workInstructionType == WorkInstructionType.Write || _workInstructionType == WorkInstructionType.Write));
-            // Also enabled for Erase, but SetDataTypeControls shows it only for Write or Encode on
-            // Data.
+            this.overwriteKeysCheckEdit.Visible = (_dataType == DataType.Custom && _workInstructionType == WorkInstructionType.Write);
+            // Also enabled for Erase, but SetDataTypeControls shows it only for Write on Custom
+            // data.
             this.overwriteKeysCheckEdit.Enabled = (_workInstructionType == WorkInstructionType.Write && _dataType == DataType.Custom)
                 || _workInstructionType == WorkInstructionType.Erase;
             this.soEncryptKeyComboBox.Enabled = (_workInstructionType==WorkInstructionType.Write && _dataType == DataType.OrgStandard)
@@ -222,7 +222,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     this.encryptionGroupControl.Visible = false;
                     // Index 0 is the entry added in the designer; Load appends the configured sets
                     // after it. This fires ddlKeySet_SelectedIndexChanged, and SetAuthKeysEnabled
-                    // enables the Badge auth keys only at index 0.
+                    // enables the OrgStandard auth keys only at index 0.
                     this.ddlKeySet.SelectedIndex = 0;
 
                     // Setting Checked fires overwriteKeysCheckEdit_CheckedChanged, which
@@ -252,8 +252,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 default:
                     // Desfire credentials cannot pick a key set; the stored set is ignored and
                     // "Standard" is used if listed.
-                    this.ddlKeySet.Enabled = !(this.ElbetoAccessCredentialType == CredentialType.Desfire);
-                    this.ddlRollKeySet.Enabled = (this.InstructionType == WorkInstructionType.Erase && !(this.ElbetoAccessCredentialType == CredentialType.Desfire));
+                    this.ddlKeySet.Enabled = this.ElbetoAccessCredentialType != CredentialType.Desfire;
+                    this.ddlRollKeySet.Enabled = (this.InstructionType == WorkInstructionType.Erase && this.ElbetoAccessCredentialType != CredentialType.Desfire);
                     this.ddlKeySet.SelectedIndex = 0;
                     this.encryptionGroupControl.Visible = false;
                     this.SetEncryptionKeyControlsEnabled(false);
@@ -335,8 +335,8 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
         private void SetAuthKeysEnabled()
         {
-            // Data jobs always allow the auth keys; Badge jobs only when the first key set entry
-            // is chosen.
+            // Custom data jobs always allow the auth keys; OrgStandard jobs only when the first key
+            // set entry is chosen.
             authKeyPanel.Enabled = _dataType == DataType.Custom ||
                 (ddlKeySet.SelectedIndex == 0);
             // For Desfire, SetDataTypeControls disables the key set list, so the MAD key B panel
@@ -348,8 +348,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         /// <summary>Turns on/off the change keys group control based on work instruction type</summary>
         private void SetChangeKeysEnabled()
         {
-            // Encode never enables the change keys. Write needs Data with overwrite checked; Erase
-            // needs roll key set index 0.
+            // Write needs Custom data with overwrite checked; Erase needs roll key set index 0.
             changeKeysPanel.Enabled = ((_workInstructionType == WorkInstructionType.Write
                                        && _dataType == DataType.Custom
                                        && overwriteKeysCheckEdit.Checked)

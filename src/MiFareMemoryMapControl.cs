@@ -161,7 +161,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                 modSectorTrailerCheckEdit.Enabled = (_instructionType == WorkInstructionType.Write);
                 // Same rule as modSectorTrailerCheckEdit_CheckedChanged: the access group needs
-                // the box ticked and an Encode instruction.
+                // the box ticked and a Write instruction.
                 changeAccessConditionsGroup.Enabled = (modSectorTrailerCheckEdit.Checked && _instructionType == WorkInstructionType.Write);
             }
         }

@@ -491,7 +491,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                     // The scan must run first so that a card is selected for the genuineness
                     // check. Its result is not otherwise used.
-                    HidGlobal.Asn1.Messaging.Artemis.CardInfo card = mifareProgrammer.ScanFieldForCard();
+                    mifareProgrammer.ScanFieldForCard();
 
                     return mifareProgrammer.IsGenuineHIDCard();
                 }
@@ -590,7 +590,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                             // application ID value is 317 or 0. Because the test is done on the
                             // values only, the sector they appear in does not matter. A MAD that
                             // lists no applications adds no credential type line.
-                            if ((from aid in AIDPairList.Values select aid).Contains(317) || (from aid in AIDPairList.Values select aid).Contains(0))
+                            if (AIDPairList.Values.Contains(317) || AIDPairList.Values.Contains(0))
                                 cardInfo = cardInfo + $"{Properties.Resources.CredentialType}{Properties.Resources.StandardELBETOAccessApp}{System.Environment.NewLine}";
                         }
                         catch
@@ -623,7 +623,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                                 // no credential type line is added. Only a failure here reports a
                                 // custom application.
                                 mifareProgrammer.Authenticate(startBlockIndex, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A, MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID);
-                                var ba = mifareProgrammer.ReadLegacyCredentials(MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A);
+                                mifareProgrammer.ReadLegacyCredentials(MiFareWorkInstruction.MIFARE_DEFAULT_NXP_TRANSPORT_KEY_A_OID, HidGlobal.UniversalEncoder.Stubs.MifareProgrammer.MifareKeyType.A);
                             }
                             catch
                             {

@@ -79,7 +79,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         {
             try
             {
-                // In ReadMedia with overwriting enabled, the sector is read with the change keys,
+                // In a Read with overwriting enabled, the sector is read with the change keys,
                 // because an earlier issue run has rolled them.
                 if (this.InstructionType == WorkInstructionType.Read && mfKeySet.OverwriteExistingKeys)
                 {
@@ -945,7 +945,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     byte[] trailerBlock = programmer.ReadBlock(firstBlockAuthMad1 + 3);
 
                     // Preserve existing Access conditions! Only change general purpose byte value.
-                    byte[] accessConditions = new byte[] { trailerBlock[6], trailerBlock[7], trailerBlock[8], (byte)((trailerBlock[9] & 0x00) | gpb) };
+                    byte[] accessConditions = new byte[] { trailerBlock[6], trailerBlock[7], trailerBlock[8], gpb };
                     var mfPrepareSectorParams = new MifarePrepareSectorParameters
                     {
                         FirstBlockNumber = firstBlockAuthMad1,
@@ -1088,7 +1088,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 }
             }
 
-            return (byte)(crcbyte & 0xFF);
+            return crcbyte;
         }
 
         private bool WriteCustomData(WorkOrderExecuteInfo executeInfo, MifareProgrammer programmer, out int firstBlockNumber, out int numSectors, out string errorMsg)
@@ -1171,7 +1171,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     // access conditions allow, then auth key A then B, then, if overwriting keys,
                     // change key A then B for sectors that were already rolled.
                     if ((readAccessConditionViaAuthKey && this.AuthBlockWithAccessCondition(programmer, memMapLocation, mfKeySet, dataBlockAccessConditions,type)) ||
-                        this.Authenticate(executeInfo.EncoderName, (int)firstBlockAddress, mfKeySet) ||
+                        this.Authenticate(executeInfo.EncoderName, firstBlockAddress, mfKeySet) ||
                         (mfKeySet.OverwriteExistingKeys && this.AuthenticateUsingChangeKey(executeInfo.EncoderName, firstBlockAddress, mfKeySet)))
                     {
                         // One 16-byte block per block in the range. For example, start block 0 and
@@ -1452,7 +1452,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
         {
             // The access condition of the start block is used: index 1 or 2 for start block 1 or
             // 2, and index 0 for any other start block or when fewer entries exist.
-            DataBlockAccessCondition dataReadAccess =(DataBlockAccessCondition) (blockAccessConditions.Length == 0 ? (byte)0 : (byte)blockAccessConditions[0]);
+            DataBlockAccessCondition dataReadAccess = blockAccessConditions.Length == 0 ? DataBlockAccessCondition.AKey_Read_Write_BKey_Read_Write : blockAccessConditions[0];
             if (memMapLocal.StartBlockNumber == 1 && blockAccessConditions.Length > 1)
             {
                 dataReadAccess = blockAccessConditions[1];
@@ -1462,7 +1462,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                 dataReadAccess = blockAccessConditions[2];
             }
 
-            // ReadMedia picks keys allowed to read the block. Every other instruction type picks
+            // Read picks keys allowed to read the block. Every other instruction type picks
             // keys allowed to write it.
             ICollection<MifareKeyType> availableKeys = this.InstructionType == WorkInstructionType.Read ? this.GetReadKeysFromBlockAccess(dataReadAccess) : GetWriteKeysFromBlockAccess(dataReadAccess);
             if (availableKeys.Count > 0)
@@ -1473,7 +1473,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                     switch (keyType)
                     {
                         case MifareKeyType.A:
-                            // For ReadMedia with overwriting enabled, the card is expected to
+                            // For a Read with overwriting enabled, the card is expected to
                             // carry the change keys already.
                             authKeyOid = this.InstructionType == WorkInstructionType.Read && mfKeySet.OverwriteExistingKeys ? mfKeySet.ChangeKeyA.OID : mfKeySet.AuthKeyA.OID;
                             break;
@@ -1486,7 +1486,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
                         int firstBlockAddress = MifareHelper.GetFirstBlockAddress((int)memMapLocal.SectorNumber, cardType);
                         // The block address is passed through a byte cast, which limits it to
                         // 0..255.
-                        programmer.Authenticate((int)(byte)(firstBlockAddress + memMapLocal.StartBlockNumber), keyType, authKeyOid);
+                        programmer.Authenticate((byte)(firstBlockAddress + memMapLocal.StartBlockNumber), keyType, authKeyOid);
                         return true;
                     }
                     catch
@@ -1625,7 +1625,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
                     // Legacy credentials have no SO application to roll, so only the MAD key B is
                     // rolled for them.
-                    if (!(this.CredentialType == CredentialType.Legacy))
+                    if (this.CredentialType != CredentialType.Legacy)
                     {
                         MifareKeyRollParameters rollParams = new MifareKeyRollParameters
                         {

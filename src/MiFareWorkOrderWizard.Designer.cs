@@ -922,7 +922,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			elbetoAccessAppRadioButton.Checked = WorkInstruction.DataType == ELBETO.UniversalProgrammer.Base.DataType.OrgStandard;
 			customDataRadioButton.Checked = WorkInstruction.DataType == ELBETO.UniversalProgrammer.Base.DataType.Custom;
 			allowOverwriteCheckEdit.Checked = WorkInstruction.AllowOverwriteExistingData;
-			formattedCustomAppCheckEdit.Checked = WorkInstruction.CustomInfo.UseHidAccessFormat ? true : false;
+			formattedCustomAppCheckEdit.Checked = WorkInstruction.CustomInfo.UseHidAccessFormat;
 
 			//InstructionType
 			instructionTypeRadioGroup.SelectedIndexChanged -= new System.EventHandler(instructionTypeRadioGroup_SelectedIndexChanged);
@@ -1160,11 +1160,11 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 
 			if (e.Direction == DevExpress.XtraWizard.Direction.Forward)
 			{
-				if (e.Page == (DevExpress.XtraWizard.BaseWizardPage)formatParamDefWizardPage)
+				if (e.Page == formatParamDefWizardPage)
 				{
 					if (InstructionType == ELBETO.UniversalProgrammer.Base.WorkInstructionType.Read && rdoReadCSN.Checked)
 					{
-						e.Page = (DevExpress.XtraWizard.BaseWizardPage)completionWizardPage1;
+						e.Page = completionWizardPage1;
 					}
 					else
 					{
@@ -1218,7 +1218,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 					}
 				}
 
-				if (e.PrevPage == (DevExpress.XtraWizard.BaseWizardPage)formatParamDefWizardPage)
+				if (e.PrevPage == formatParamDefWizardPage)
 				{
 					string errorMessage;
 					if (!formatGridControl1.ValidateSelectedFormatParameters(out errorMessage))
@@ -1249,7 +1249,7 @@ namespace ELBETO.UniversalProgrammer.MiFareUniversalPlugin
 			WorkInstruction.MemoryMapConfig = TechPlugin.SupportsMemoryMapping ? miFareMemoryMapControl1.MemMapConfig : null;
 
 			WorkInstruction.AllowOverwriteExistingData = allowOverwriteCheckEdit.Checked;
-			WorkInstruction.ReadCSNOnly = rdoReadCSN.Checked ? true : false;
+			WorkInstruction.ReadCSNOnly = rdoReadCSN.Checked;
 			if (GenuineSoInfo != null)
 			{
 				GenuineSoInfo.AutoDetectSoLocation = InstructionType != ELBETO.UniversalProgrammer.Base.WorkInstructionType.Write && (soOriginalSectorNumComboBox.SelectedIndex == 0);
